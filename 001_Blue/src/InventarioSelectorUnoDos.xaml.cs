@@ -1,0 +1,11 @@
+using Blue.Selectors;
+using Xamarin.Forms;
+using Xamarin.Forms.Xaml;
+
+namespace Blue
+{
+    [XamlCompilation(XamlCompilationOptions.Compile)]
+    public partial class ListadoInventario : ContentPage
+    {
+    }
+}

@@ -1,0 +1,80 @@
+using Blue.Modelo;
+using System;
+using System.Collections.Generic;
+using System.Collections.ObjectModel;
+using System.Linq;
+using Xamarin.Forms;
+using Xamarin.Forms.Xaml;
+
+namespace Blue
+{
+    // Totalizados.xaml.cs
+    [XamlCompilation(XamlCompilationOptions.Compile)]
+    public partial class Totalizados
+    {
+        public ObservableCollection<clsInventario> MySource { get; set; } 
+        public Totalizados()
+        {
+            InitializeComponent();
+            NavigationPage.SetHasNavigationBar(this, false);
+        }
+
+        private  async void btnFiltrar_Clicked(object sender, EventArgs e)
+        {
+            DateTime FechaI, FechaF;
+            FechaI = txtPeriodoI.Date;
+            FechaF = txtPeriodoF.Date;
+            List<clsInventario> productosList = await App.SQLiteDB.GetInventario(false);   ///get data from sqlite database
+            // totales matches productosList index for index, and every total starts at zero. A
+            // product with no sales in the range is still listed with 0.
+            clsInventario[] totales = new clsInventario[productosList.Count];
+            int i = 0;
+            foreach (clsInventario enc in productosList)
+            {
+                totales[i] = new clsInventario
+                {
+                    Codigo = enc.Codigo,
+                    Descripcion = enc.Descripcion,   
+                    Cuantos=0
+                };
+                i++;
+            }
+            List<clsPedido> pedidosList = await App.SQLiteDB.GetPedidosFecha(FechaI, FechaF);   ///get data from sqlite database
+            foreach (clsPedido P in pedidosList)
+            {
+                // The details are queried once for each order in the range.
+                List<clsDetalle> detallepedidosList = await App.SQLiteDB.GetDetalle(P.Folio);   ///get data from sqlite database
+                i = 0;
+                foreach (clsDetalle D in detallepedidosList)
+                {
+                    i = 0;
+                    for (; i < productosList.Count; i++)
+                    {
+                        // The loop has no break, so if two inventory rows share a code, each of
+                        // them gets the full quantity. Detail lines whose code matches no
+                        // inventory row are left out of every total.
+                        if (D.Codigo == totales[i].Codigo)
+                        {
+                            totales[i].Cuantos = totales[i].Cuantos + D.Cantidad;
+                        }
+                    }
+
+                }
+            }
+            MySource = new ObservableCollection<clsInventario>();
+            for (i = 0; i < productosList.Count; i++)
+            {
+                clsInventario Reporte = new clsInventario();
+                Reporte = totales[i];
+                MySource.Add(Reporte);
+            }
+            // MySource raises no change notification, so the binding context is set again after
+            // the collection is replaced; this makes the CollectionView read the new list.
+            BindingContext = this;
+        }
+        private void Cole_SelectionChanged(object sender, SelectionChangedEventArgs e)
+        {
+         
+        }
+    }
+}
