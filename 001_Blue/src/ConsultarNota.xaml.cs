@@ -91,7 +91,7 @@ namespace Blue
                     MySource.Add(obj);
                     // Each line adds its total minus the value of returns already stored for it.
                     // For example, a total of 100 with 2 stored returns at a price of 10 adds 80.
-                    GTotal = GTotal+(vobj.Total-(vobj.Devoluciones*vobj.Precio));
+                    GTotal = GTotal+(vobj.Total-(vobj.Devoluciones*(double)vobj.Precio));
                 }
             }
             lblTotal.Text = GTotal.ToString("C", new CultureInfo("en-US"));

@@ -4,7 +4,6 @@ using Xamarin.Forms.Xaml;
 
 namespace Blue
 {
-    [XamlCompilation(XamlCompilationOptions.Compile)]
     public partial class Consultas2 : ContentPage
     {
         /// <summary>

@@ -46,7 +46,7 @@ namespace Blue
                 NuevaPartida.Precio1 = Partida.Precio1;
                 MySource.Add(NuevaPartida);
                 // The running total is quantity times cost per item, e.g. 3 × 12.50 adds 37.50.
-                Total += (Partida.Cantidad * Partida.Costo);
+                Total += (Partida.Cantidad * (double)Partida.Costo);
             }
             lblTotal.Text = Total.ToString("C2");
             // The binding context is set only after MySource is filled, because MySource raises no

@@ -6,7 +6,6 @@ using Xamarin.Forms;
 
 using Blue.Modelo;
 using Blue.Services;
-using Blue.DataBase;
 
 using Acr.UserDialogs;
 
