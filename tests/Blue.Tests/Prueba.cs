@@ -1,0 +1,103 @@
+using System;
+using System.Collections.Generic;
+using System.IO;
+using System.Linq;
+using System.Runtime.CompilerServices;
+using System.Threading;
+using Blue;
+using FormsHost;
+using SQLite;
+using Xamarin.Forms;
+using Xunit;
+
+[assembly: CollectionBehavior(DisableTestParallelization = true)]
+
+namespace Blue.Tests
+{
+    /// <summary>
+    /// The host's part for each test: a fresh data folder for the whole run (set before anything
+    /// reads it), then per test the phone's stand-in, empty tables and preferences, and new App().
+    /// </summary>
+    public abstract class Prueba
+    {
+        [ModuleInitializer]
+        internal static void CarpetaDeDatos()
+        {
+            string carpeta = Path.Combine(Path.GetTempPath(), "blue-tests-" + Guid.NewGuid().ToString("N"));
+            Directory.CreateDirectory(carpeta);
+            Environment.SetEnvironmentVariable("XDG_DATA_HOME", carpeta);
+        }
+
+        protected static string Datos => Environment.GetFolderPath(Environment.SpecialFolder.LocalApplicationData);
+
+        protected readonly App app;
+
+        protected Prueba()
+        {
+            Telefono.Inicia();
+            Telefono.Respuestas.Clear();
+            lock (Telefono.Alertas) Telefono.Alertas.Clear();
+            File.Delete(Path.Combine(Datos, "Preferences.json"));
+            File.Delete(ImpresoraBluetooth.Archivo(ImpresoraBluetooth.Nombre));
+            var tablas = App.SQLiteDB;
+            using (var db = new SQLiteConnection(Path.Combine(Datos, "Pedidos.db3")))
+                foreach (var tabla in new[] { "clsInventario", "clsClientes", "clsPedido", "clsDetalle", "clsIngresos" })
+                    db.Execute("DELETE FROM " + tabla);
+            app = new App();
+        }
+
+        protected Page Arriba
+        {
+            get
+            {
+                var nav = app.MainPage.Navigation;
+                return nav.ModalStack.Count > 0 ? nav.ModalStack.Last() : nav.NavigationStack.Last();
+            }
+        }
+
+        /// <summary>Taps the button that shows this text on the page on top.</summary>
+        protected T Toca<T>(string texto) where T : Page
+        {
+            var boton = Arriba.Descendants().OfType<Button>().First(b => b.Text == texto);
+            ((IButtonController)boton).SendClicked();
+            return Espera(() => Arriba as T);
+        }
+
+        protected static T Vista<T>(Page pagina, string nombre) where T : Element => pagina.FindByName<T>(nombre);
+
+        protected static void Toca(Page pagina, string boton) => ((IButtonController)Vista<Button>(pagina, boton)).SendClicked();
+
+        protected static List<T> Filas<T>(Page pagina) =>
+            Espera(() => Vista<ItemsView>(pagina, "Cole").ItemsSource as IEnumerable<T>)?.ToList();
+
+        /// <summary>Taps the first row that fits.</summary>
+        protected static void Elige<T>(Page pagina, Func<T, bool> fila) =>
+            Vista<SelectableItemsView>(pagina, "Cole").SelectedItem = Espera(() => Filas<T>(pagina).FirstOrDefault(fila));
+
+        protected static string UltimaAlerta
+        {
+            get { lock (Telefono.Alertas) return Telefono.Alertas.LastOrDefault(); }
+        }
+
+        protected static bool Alerto(string texto)
+        {
+            lock (Telefono.Alertas) return Telefono.Alertas.Any(a => a.Contains(texto));
+        }
+
+        /// <summary>Waits for the app's unawaited work: what it gives, once it is there.</summary>
+        protected static T Espera<T>(Func<T> valor)
+        {
+            var limite = DateTime.Now.AddSeconds(10);
+            while (true)
+            {
+                T v = default;
+                try { v = valor(); } catch (Exception) when (DateTime.Now < limite) { }
+                if (!EqualityComparer<T>.Default.Equals(v, default) || DateTime.Now > limite)
+                    return v;
+                Thread.Sleep(20);
+            }
+        }
+
+        protected static void Hasta(Func<bool> condicion) => Assert.True(Espera(condicion), "no se cumplió a tiempo");
+    }
+}
