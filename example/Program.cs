@@ -6,6 +6,7 @@ using Xamarin.Forms;
 
 FormsHost.Telefono.Inicia();
 var app = new Blue.App();
+FormsHost.Telefono.Carga(app);
 
 var navegacion = (NavigationPage)app.MainPage;
 var menu = (ContentPage)navegacion.CurrentPage;

@@ -43,6 +43,25 @@ namespace FormsHost
             MessagingCenter.Subscribe<Page, AlertArguments>(typeof(Telefono), Page.AlertSignalName, Alerta);
         }
 
+        /// <summary>
+        /// What LoadApplication does with the app: the platform takes up its main page, and every
+        /// page pushed later, so that their alerts are shown.
+        /// </summary>
+        public static void Carga(Application app)
+        {
+            Habilita(app.MainPage);
+            foreach (var vista in app.MainPage.Descendants())
+                Habilita(vista);
+            app.DescendantAdded += (s, e) => Habilita(e.Element);
+            app.ModalPushing += (s, e) => Habilita(e.Modal);
+        }
+
+        static void Habilita(Element vista)
+        {
+            if (vista is Page pagina)
+                pagina.IsPlatformEnabled = true;
+        }
+
         static void Alerta(Page pagina, AlertArguments args)
         {
             lock (Alertas)

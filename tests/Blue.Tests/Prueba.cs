@@ -44,6 +44,7 @@ namespace Blue.Tests
                 foreach (var tabla in new[] { "clsInventario", "clsClientes", "clsPedido", "clsDetalle", "clsIngresos" })
                     db.Execute("DELETE FROM " + tabla);
             app = new App();
+            Telefono.Carga(app);
         }
 
         protected Page Arriba
