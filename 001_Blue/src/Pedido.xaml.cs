@@ -194,7 +194,6 @@ namespace Blue
             MySource.Clear();
 
             // Copies carry only the fields the row template and the quantity dialog use.
-            // Existencia is not copied, so it shows 0 while a search is active.
             for (int i = 0; i < Inventario.Count; i++)
             { 
                 clsInventario Anexar = new clsInventario();
@@ -202,6 +201,7 @@ namespace Blue
                 {
                     Anexar.Codigo = Inventario[i].Codigo;
                     Anexar.Descripcion = Inventario[i].Descripcion;
+                    Anexar.Existencia = Inventario[i].Existencia;
                     Anexar.Precio1 = Inventario[i].Precio1;
                     Anexar.Cuantos = Inventario[i].Cuantos;
                     Anexar.PrecioPedido = Inventario[i].PrecioPedido;
