@@ -269,7 +269,7 @@ namespace Blue
 
                 // After saving, the working order is released and the customer, name and payment
                 // form return to counter-sale defaults for the next order.
-                App.SQLiteDB.LiberaInventario();
+                await App.SQLiteDB.LiberaInventario();
                 Essentials.Preferences.Set("CLIENTE", "MOSTR");
                 Essentials.Preferences.Set("NOMBRECLIENTE", "VENTAS MOSTRADOR");
                 Essentials.Preferences.Set("FORMA", "CONTADO");

@@ -82,7 +82,7 @@ namespace Blue
             // empty download keeps the existing data, and the loop below inserts nothing.
             if (total > 0)
             {
-                App.SQLiteDB.EliminaClientes(); 
+                await App.SQLiteDB.EliminaClientes();
             }
 
             using (var dialog = Acr.UserDialogs.UserDialogs.Instance.Progress("Actualizando clientes.", null, null, true))
@@ -161,7 +161,7 @@ namespace Blue
 
             // Unlike clients, the inventory is deleted even when the download is empty, so an
             // empty response leaves no products on the device.
-            App.SQLiteDB.EliminaInventario();
+            await App.SQLiteDB.EliminaInventario();
 
             int cont = 0;
 

@@ -233,18 +233,18 @@ namespace Blue.Data
             var i = db.QueryAsync<clsInventario>(Qry);
         }
 
-        public void EliminaInventario()
+        public Task EliminaInventario()
         {
             string Qry;
             Qry = "DELETE from clsInventario";
-            var i = db.QueryAsync<clsInventario>(Qry);
+            return db.QueryAsync<clsInventario>(Qry);
         }
 
-        public void EliminaClientes()
+        public Task EliminaClientes()
         {
             string Qry;
             Qry = "DELETE from clsClientes";
-            var i = db.QueryAsync<clsClientes>(Qry);
+            return db.QueryAsync<clsClientes>(Qry);
         }
 
         public Task<int> InsertaIngreso(long IdFolio, double Total, string Observaciones, string FP)
@@ -297,13 +297,13 @@ namespace Blue.Data
             var Dr = db.QueryAsync<clsInventario>(Qry, Cantidad, Codigo);
         }
 
-        public void LiberaInventario()
+        public Task LiberaInventario()
         {
             string Qry;
             // Clears the quantities of the current order across all products, but leaves Total
             // unchanged.
             Qry = "UPDATE clsInventario set Cuantos=0, PrecioPedido=Precio1 ";
-            var i = db.QueryAsync<clsInventario>(Qry);
+            return db.QueryAsync<clsInventario>(Qry);
         }
         #endregion
     }
