@@ -47,6 +47,13 @@ namespace Blue.Tests
             Telefono.Carga(app);
         }
 
+        protected static void Producto(string codigo, string descripcion, double existencia, decimal precio) =>
+            App.SQLiteDB.InsertaProducto(new Modelo.clsInventario
+            {
+                Codigo = codigo, Descripcion = descripcion, Linea = "BOTANAS", Existencia = existencia,
+                Precio1 = precio, Precio2 = precio - 1, PrecioPedido = precio,
+            }).Wait();
+
         protected Page Arriba
         {
             get
