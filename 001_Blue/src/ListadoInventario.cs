@@ -69,14 +69,16 @@ namespace Blue
             MySource.Clear();
             for (int i = 0; i < Inventario.Count; i++)
             {
-                // Filtered copies carry only code, description, first price and quantity, so other
-                // fields keep their defaults.
+                // Filtered copies carry only what the row shows and the quantity, so other fields
+                // keep their defaults.
                 clsInventario pro = new clsInventario();
                 if (Inventario[i].Descripcion.ToLower().Contains(keyword))
                 {
                     pro.Codigo= Inventario[i].Codigo;
                     pro.Descripcion = Inventario[i].Descripcion;
                     pro.Precio1 = Inventario[i].Precio1;
+                    pro.Precio2 = Inventario[i].Precio2;
+                    pro.Existencia = Inventario[i].Existencia;
                     pro.Cuantos = Inventario[i].Cuantos;
                     MySource.Add(pro);
                 }
