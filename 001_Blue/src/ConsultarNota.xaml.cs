@@ -233,6 +233,7 @@ namespace Blue
                 // The balance drops by the registered return value. For example, a balance of 500
                 // with 80 in returns leaves 420, which is also shown as the total.
                 SaldoTotal = SaldoTotal - TotDev;
+                GTotal = GTotal - TotDev;
                 Ok = true;
                 lblSaldo.Text = "Saldo: " + SaldoTotal.ToString("C", new CultureInfo("en-US"));
                 lblTotal.Text = SaldoTotal.ToString("C", new CultureInfo("en-US"));
@@ -253,7 +254,7 @@ namespace Blue
                 if(lblForma.Text == "CONSIGNADO")
                 {
                     // Only consignment orders log an income entry. The amount logged is GTotal,
-                    // the total as computed on load.
+                    // the total as computed on load less the returns registered since.
                     await App.SQLiteDB.InsertaIngreso(IDFolio, GTotal, "Pago "+IDFolio.ToString(), FP);
                 }
                 
