@@ -80,7 +80,7 @@ namespace Blue
             // while the modal is open.
             indice = EnumerableExtensions.IndexOf(Cole.ItemsSource.Cast<clsPedido>().ToList(), selectedE);
 
-            _myModalPage = new ConsultarNota(selectedEmployee.Folio, selectedEmployee.Clave, selectedEmployee.FP, selectedEmployee.Sincronizado, selectedEmployee.Saldo);
+            _myModalPage = new ConsultarNota(selectedEmployee.Folio, selectedEmployee.Cliente, selectedEmployee.FP, selectedEmployee.Sincronizado, selectedEmployee.Saldo);
 
             await Navigation.PushModalAsync(_myModalPage);
 
