@@ -82,6 +82,16 @@ namespace Blue.Tests
         protected static void Elige<T>(Page pagina, Func<T, bool> fila) =>
             Vista<SelectableItemsView>(pagina, "Cole").SelectedItem = Espera(() => Filas<T>(pagina).FirstOrDefault(fila));
 
+        /// <summary>The texts of the labels that a row of the page's list shows.</summary>
+        protected static List<string> Muestra(Page pagina, object fila)
+        {
+            var lista = Vista<ItemsView>(pagina, "Cole");
+            var plantilla = lista.ItemTemplate is DataTemplateSelector selector ? selector.SelectTemplate(fila, lista) : lista.ItemTemplate;
+            var vista = (View)plantilla.CreateContent();
+            vista.BindingContext = fila;
+            return vista.Descendants().OfType<Label>().Select(l => l.Text).ToList();
+        }
+
         protected static string UltimaAlerta
         {
             get { lock (Telefono.Alertas) return Telefono.Alertas.LastOrDefault(); }
