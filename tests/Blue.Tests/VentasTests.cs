@@ -202,6 +202,22 @@ namespace Blue.Tests
         }
 
         [Fact]
+        public void SinPedirloNoImprime()
+        {
+            Preferences.Set("DISPOSITIVO", ImpresoraBluetooth.Nombre);
+            var revisar = Revisa(Vende());
+            Vista<Picker>(revisar, "myPicker").SelectedIndex = 0;
+            Telefono.Respuestas.Enqueue(true);
+            Telefono.Respuestas.Enqueue(false);
+
+            Toca(revisar, "btnAceptar");
+
+            Hasta(() => Alerto("Pedido registrado con éxito"));
+            Assert.Single(App.SQLiteDB.GetPedidos(false).Result);
+            Assert.False(File.Exists(ImpresoraBluetooth.Archivo(ImpresoraBluetooth.Nombre)));
+        }
+
+        [Fact]
         public void SinImpresoraElegidaAvisaAlImprimir()
         {
             var revisar = Revisa(Vende());
