@@ -39,7 +39,7 @@ namespace Blue.Tests
             lock (Telefono.Alertas) Telefono.Alertas.Clear();
             File.Delete(Path.Combine(Datos, "Preferences.json"));
             File.Delete(ImpresoraBluetooth.Archivo(ImpresoraBluetooth.Nombre));
-            var tablas = App.SQLiteDB;
+            _ = App.SQLiteDB; // makes the tables, which are then emptied
             using (var db = new SQLiteConnection(Path.Combine(Datos, "Pedidos.db3")))
                 foreach (var tabla in new[] { "clsInventario", "clsClientes", "clsPedido", "clsDetalle", "clsIngresos" })
                     db.Execute("DELETE FROM " + tabla);

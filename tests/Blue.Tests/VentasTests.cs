@@ -92,7 +92,7 @@ namespace Blue.Tests
 
             Assert.Same(cuantos, Arriba);
             Assert.False(cuantos.Ok);
-            Navigation(pedido).PopModalAsync().Wait();
+            pedido.Navigation.PopModalAsync().Wait();
             Assert.Equal("$0.00", Vista<Label>(pedido, "lblTotal").Text);
             Assert.Equal(0, App.SQLiteDB.ExisteCodigo("P002").Result.Single().Cuantos);
 
@@ -100,8 +100,6 @@ namespace Blue.Tests
             var sinExistencia = Espera(() => Arriba as Cuantos);
             Assert.False(Vista<Button>(sinExistencia, "btnAceptar").IsEnabled);
         }
-
-        static INavigation Navigation(Page pagina) => pagina.Navigation;
 
         [Fact]
         public void RevisarPedidoGuardaElPedidoAContadoYLoImprime()
