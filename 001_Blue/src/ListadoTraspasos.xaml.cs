@@ -14,8 +14,8 @@ namespace Blue
     public partial class ListadoTraspasos : ContentPage
     {
         /// <summary>
-        /// Rebuilt on every load; the grid only sees the new collection because BindingContext is
-        /// reassigned after it is filled, since this property raises no change notification.
+        /// Rebuilt on every load; the grid only sees the new collection because its change is
+        /// raised after it is filled, since the property raises no change notification itself.
         /// </summary>
         public ObservableCollection<clsDoctosCab> MySource { get; private set; }
 
@@ -62,9 +62,10 @@ namespace Blue
                     MySource.Add(TrasLoc);
                 }
 
-            // Re-setting the context makes {Binding MySource} re-read the property and pick up the
-            // new instance.
+            // Raising the change makes {Binding MySource} re-read the property and pick up the new
+            // instance.
             BindingContext = this;
+            OnPropertyChanged(nameof(MySource));
 
             UserDialogs.Instance.HideLoading();
 

@@ -68,9 +68,10 @@ namespace Blue
                 Reporte = totales[i];
                 MySource.Add(Reporte);
             }
-            // MySource raises no change notification, so the binding context is set again after
+            // MySource raises no change notification of its own, so the change is raised after
             // the collection is replaced; this makes the CollectionView read the new list.
             BindingContext = this;
+            OnPropertyChanged(nameof(MySource));
         }
         private void Cole_SelectionChanged(object sender, SelectionChangedEventArgs e)
         {

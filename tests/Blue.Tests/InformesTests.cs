@@ -59,6 +59,11 @@ namespace Blue.Tests
 
             var filas = Filas<clsInventario>(concentrado);
             Assert.Equal(new[] { ("P002", 2.0), ("P003", 0.0), ("P001", 4.0) }, filas.Select(p => (p.Codigo, p.Cuantos)));
+
+            Vista<DatePicker>(concentrado, "txtPeriodoI").Date = hoy.AddDays(-3);
+            Vista<DatePicker>(concentrado, "txtPeriodoF").Date = hoy.AddDays(-3);
+            Toca(concentrado, "btnFiltrar");
+            Hasta(() => Filas<clsInventario>(concentrado).Select(p => p.Cuantos).SequenceEqual(new[] { 10.0, 0, 0 }));
         }
     }
 }

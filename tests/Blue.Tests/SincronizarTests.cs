@@ -88,9 +88,12 @@ namespace Blue.Tests
             Conectada();
 
             var traspasos = Toca<ListadoTraspasos>("Cargar traspaso");
+            Vista<DatePicker>(traspasos, "txtPeriodoI").Date = new DateTime(2026, 11, 30);
+            Toca(traspasos, "btnFiltrar");
+            Assert.Equal(4870L, Assert.Single(Filas<clsDoctosCab>(traspasos)).Folio);
             Vista<DatePicker>(traspasos, "txtPeriodoI").Date = DateTime.Today;
             Toca(traspasos, "btnFiltrar");
-            var documento = Assert.Single(Filas<clsDoctosCab>(traspasos));
+            var documento = Espera(() => Filas<clsDoctosCab>(traspasos).SingleOrDefault(d => d.Folio != 4870));
             Assert.Equal((5001L, 496.50m), (documento.Folio, documento.Total));
 
             Elige<clsDoctosCab>(traspasos, d => d.Folio == 5001);
