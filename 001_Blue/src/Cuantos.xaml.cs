@@ -104,7 +104,6 @@ namespace Blue
             {
                 return;
             }
-            Ok = true;
             
             bool isDoubleConverted = double.TryParse(this.txtPrecio.Text,
                NumberStyles.Currency,

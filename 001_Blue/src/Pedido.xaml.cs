@@ -109,7 +109,7 @@ namespace Blue
             // The handler is added for each dialog and removed in HandleModalPopping, so it runs
             // only once per dialog.
             Application.Current.ModalPopping += HandleModalPopping;
-            _myModalPage = new Cuantos(Get.Codigo, Get.Descripcion, Get.Precio1, Get.Existencia, Get.Cuantos);
+            _myModalPage = new Cuantos(Get.Codigo, Get.Descripcion, Get.PrecioPedido, Get.Existencia, Get.Cuantos);
             await Navigation.PushModalAsync(_myModalPage);
         }
         private void HandleModalPopping(object sender, ModalPoppingEventArgs e)

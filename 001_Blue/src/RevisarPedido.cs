@@ -133,9 +133,9 @@ namespace Blue
             // popped modal is this _Cuamtos.
             Application.Current.ModalPopping += Regreso;
 
-            // Precio1 was filled from PrecioPedido when loading, so the dialog opens with the
+            // PrecioPedido is filled when loading and kept by Regreso, so the dialog opens with the
             // order price, not a list price.
-            _Cuamtos = new Cuantos(_producto.Codigo, _producto.Descripcion, _producto.Precio1, _producto.Existencia, _producto.Cuantos);
+            _Cuamtos = new Cuantos(_producto.Codigo, _producto.Descripcion, _producto.PrecioPedido, _producto.Existencia, _producto.Cuantos);
             await Navigation.PushModalAsync(_Cuamtos);
         }
 

@@ -67,6 +67,29 @@ namespace Blue.Tests
         }
 
         [Fact]
+        public void UnaLineaAbiertaDeNuevoConservaSuPrecioYUnPrecioMalEscritoNoCambiaNada()
+        {
+            var pedido = Toca<Pedido>("Ventas");
+            Filas<clsInventario>(pedido);
+            Captura("Papas fritas 45g", "2", "22.00");
+            Hasta(() => Arriba == pedido);
+
+            Captura("Papas fritas 45g", "4");
+            Hasta(() => Arriba == pedido);
+            var cuantos = Captura("Papas fritas 45g", "2", "3O.00");
+            Assert.Same(cuantos, Arriba);
+            pedido.Navigation.PopModalAsync().Wait();
+            Assert.Equal("$88.00", Vista<Label>(pedido, "lblTotal").Text);
+
+            var revisar = Revisa(pedido);
+            Captura("Papas fritas 45g", "3", "20.00");
+            Hasta(() => Arriba == revisar);
+            Captura("Papas fritas 45g", "1");
+            Hasta(() => Arriba == revisar);
+            Assert.Equal("$20.00", Vista<Label>(revisar, "lblTotal").Text);
+        }
+
+        [Fact]
         public void UnaBusquedaFiltraPorDescripcionYDejaVender()
         {
             var pedido = Toca<Pedido>("Ventas");
