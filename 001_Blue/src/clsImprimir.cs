@@ -69,7 +69,7 @@ namespace Blue
                 // N2 uses the device's current culture for separators, while the grand total below
                 // is fixed to en-US.
                 string PrecioU = Det.Precio.ToString("N2");
-                string SubTotalnota = Det.Total.ToString("N2");
+                string SubTotalnota = (Det.Cantidad * (double)Det.Precio).ToString("N2");
 
                 Cantidadnota = "                              ";
                 // Each Insert sets a right edge: quantity ends at column 6, unit price at 25 and
@@ -143,7 +143,7 @@ namespace Blue
 
                 string cantidad = Det.Cantidad.ToString();
                 string PrecioU = Det.Precio.ToString("N2");
-                string SubTotalnota = Det.Total.ToString("N2");
+                string SubTotalnota = (Det.Cantidad * (double)Det.Precio).ToString("N2");
 
                 Cantidadnota = "                              ";
                 // This layout is narrower: edges at columns 6, 15 and 26, all inside the 30-space
@@ -160,7 +160,7 @@ namespace Blue
             CultureInfo MyCI = new CultureInfo("en-US");
             Texto = Texto + " TOTAL: " + DoubleOn + GTotal.ToString("C", MyCI) + DoubleOff + "\n";
 
-            Texto = Texto + "CONTADO\n\n\n\n";
+            Texto = Texto + FP + "\n\n\n\n";
 
             Texto = Texto + "RenreRo, Punto de venta\n\n";
 

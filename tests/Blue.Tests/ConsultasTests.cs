@@ -130,6 +130,7 @@ namespace Blue.Tests
             Assert.Contains("[9] ", ticket);
             Assert.Contains("Tienda Don Pepe", ticket);
             Assert.Contains("Cacahuate japonés 100g", ticket);
+            Assert.Contains("     1              18.50          18.50", ticket);
 
             var consultas = (Consultas2)app.MainPage.Navigation.NavigationStack.Last();
             app.MainPage.Navigation.PopModalAsync().Wait();

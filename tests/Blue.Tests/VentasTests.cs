@@ -203,6 +203,7 @@ namespace Blue.Tests
             var ticket = File.ReadAllText(ImpresoraBluetooth.Archivo(ImpresoraBluetooth.Nombre));
             Assert.Contains("\x1B" + "ECacahuate japonés 100g", ticket);
             Assert.Contains("     1    18.00      18.00", ticket);
+            Assert.Contains("CRED\n", ticket);
             Assert.Contains("$18.00", ticket);
         }
 
