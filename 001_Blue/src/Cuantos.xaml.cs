@@ -70,7 +70,13 @@ namespace Blue
         {
             if (string.IsNullOrEmpty(this.txtCantidad.Text))
                 return;
-            Cantidad = double.Parse(this.txtCantidad.Text);
+            // Text that is not a number, such as a lone "-", leaves the page open.
+            if (!double.TryParse(this.txtCantidad.Text, out double cantidad))
+                return;
+            Cantidad = cantidad;
+            // As with the button, a quantity above stock leaves the page open.
+            if (Cantidad > Exist)
+                return;
             
             // Currency style with the current culture accepts the group separators and symbol that
             // the "N2" format in the constructor writes, so the shown price parses back.
@@ -98,7 +104,9 @@ namespace Blue
                 return;
             if(string.IsNullOrEmpty(this.txtPrecio.Text))
                 return;
-            Cantidad = double.Parse(this.txtCantidad.Text);
+            if (!double.TryParse(this.txtCantidad.Text, out double cantidad))
+                return;
+            Cantidad = cantidad;
             // A quantity above stock returns silently; the page stays open with no message.
             if (Cantidad > Exist)
             {

@@ -112,6 +112,11 @@ namespace Blue.Tests
             Filas<clsInventario>(pedido);
 
             var cuantos = Captura("Cacahuate japonés 100g", "6");
+            var cantidad = Vista<Entry>(cuantos, "txtCantidad");
+            ((IEntryController)cantidad).SendCompleted();
+            cantidad.Text = "-";
+            Toca(cuantos, "btnAceptar");
+            ((IEntryController)cantidad).SendCompleted();
 
             Assert.Same(cuantos, Arriba);
             Assert.False(cuantos.Ok);
