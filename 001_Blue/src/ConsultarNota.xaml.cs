@@ -169,9 +169,10 @@ namespace Blue
                 Cole.SelectedItem = null;
                 Application.Current.ModalPopping -= HandleModalPopping;
 
-                // Paying is hidden while captured returns are pending. It shows again once
-                // btnDevolucion_Clicked registers them.
-                btnAbonos.IsVisible = false;
+                // Paying is hidden while captured returns are pending, so a cancelled capture with
+                // none pending leaves it shown. It shows again once btnDevolucion_Clicked registers
+                // them.
+                btnAbonos.IsVisible = TotDev == 0;
             }
         }
 
@@ -264,6 +265,8 @@ namespace Blue
                 btnAbonos.IsVisible = false;
                 await DisplayAlert("Mensaje", "Pedido saldado con éxito.", "ok");
                 lblSaldo.Text = "Saldo: $0.00";
+                // A settled order takes no more returns (see Cole_SelectionChanged).
+                SaldoTotal = 0;
             }
         }
     }

@@ -66,7 +66,9 @@ namespace Blue
         {
             if (String.IsNullOrEmpty(txtCantidad.Text))
                 return;
-            Cantidad = Double.Parse(txtCantidad.Text);
+            if (!Double.TryParse(txtCantidad.Text, out double cantidad))
+                return;
+            Cantidad = cantidad;
             double result;
             // The price is read with currency styles in the current culture because it was written
             // with "N2", so group separators such as "1,234.50" still parse.
@@ -78,7 +80,10 @@ namespace Blue
         {
             if (String.IsNullOrEmpty(txtCantidad.Text))
                 return;
-            Cantidad = Double.Parse(txtCantidad.Text);
+            // Text that is not a number, such as a lone "-", leaves the page open.
+            if (!Double.TryParse(txtCantidad.Text, out double cantidad))
+                return;
+            Cantidad = cantidad;
             // Only an increase over the quantity sold is refused. A zero or negative entry passes
             // this check, and an exactly equal quantity is accepted.
             if (Cantidad > CantOriginal)

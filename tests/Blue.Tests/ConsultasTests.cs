@@ -103,8 +103,13 @@ namespace Blue.Tests
             Assert.Equal(("$82.00", "CONSIGNADO", "Saldo: $82.00"),
                 (Vista<Label>(nota, "lblTotal").Text, Vista<Label>(nota, "lblForma").Text, Vista<Label>(nota, "lblSaldo").Text));
 
+            Elige<clsDetalle>(nota, d => d.Codigo == "P001");
+            Espera(() => Arriba as Devoluciones);
+            app.MainPage.Navigation.PopModalAsync().Wait();
+            Assert.True(Vista<Button>(nota, "btnAbonos").IsVisible);
             Devuelve(nota, "P002", "1");
             Hasta(() => Arriba == nota);
+            Assert.False(Vista<Button>(nota, "btnAbonos").IsVisible);
             Assert.Equal("$18.50", Vista<Label>(nota, "lblTotalDevolucion").Text);
             Assert.True(Vista<Frame>(nota, "fraDevs").IsVisible);
             Toca(nota, "btnDevolucion");
@@ -138,7 +143,7 @@ namespace Blue.Tests
         }
 
         [Fact]
-        public void UnaDevolucionMayorALoVendidoSeRechaza()
+        public void UnaDevolucionMayorALoVendidoOTrasSaldarSeRechaza()
         {
             OrdenEnConsignacion();
             var nota = AbreNota(9);
@@ -146,8 +151,18 @@ namespace Blue.Tests
             var devolucion = Devuelve(nota, "P002", "3");
 
             Hasta(() => Alerto("La devolución no puede ser mayor que la cantidad solicitada."));
+            var cantidad = Vista<Entry>(devolucion, "txtCantidad");
+            cantidad.Text = "-";
+            Toca(devolucion, "btnAceptar");
+            ((IEntryController)cantidad).SendCompleted();
             Assert.Same(devolucion, Arriba);
             Assert.False(devolucion.Ok);
+
+            app.MainPage.Navigation.PopModalAsync().Wait();
+            Toca(nota, "btnAbonos");
+            Hasta(() => Alerto("Pedido saldado con éxito."));
+            Elige<clsDetalle>(nota, d => d.Codigo == "P001");
+            Assert.Same(nota, Arriba);
         }
     }
 }
