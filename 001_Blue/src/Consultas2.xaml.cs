@@ -12,7 +12,10 @@ namespace Blue
     [XamlCompilation(XamlCompilationOptions.Compile)]
     public partial class Consultas2 : ContentPage
     {
-        public System.Collections.ObjectModel.ObservableCollection<clsPedido> MySource { get; set; }
+        /// <summary>
+        /// Starts empty, so a filter tapped before the first load finishes has a list to fill.
+        /// </summary>
+        public System.Collections.ObjectModel.ObservableCollection<clsPedido> MySource { get; set; } = new System.Collections.ObjectModel.ObservableCollection<clsPedido>();
         private ConsultarNota _myModalPage;
         private AyudaClientes _myModalPageAC;
         private String ClaveCliente = "";

@@ -10,9 +10,10 @@ namespace Blue
     {
         /// <summary>
         /// Bound by the CollectionView; rebuilt on load and cleared and refilled on each search, so
-        /// the view tracks changes through the collection's events.
+        /// the view tracks changes through the collection's events. It starts empty, so a search
+        /// typed before the load finishes finds nothing to filter.
         /// </summary>
-        public ObservableCollection<Modelo.clsInventario> MySource { get; set; }
+        public ObservableCollection<Modelo.clsInventario> MySource { get; set; } = new ObservableCollection<Modelo.clsInventario>();
         /// <summary>
         /// Full unfiltered list kept so searches always filter from every product, not from the
         /// current results.

@@ -16,9 +16,10 @@ namespace Blue
     {
         /// <summary>
         /// Bound to the CollectionView. It holds either every loaded item or only the items that
-        /// match the search text, so its positions need not match those in Inventario.
+        /// match the search text, so its positions need not match those in Inventario. It starts
+        /// empty, so a search typed before the load finishes finds nothing to filter.
         /// </summary>
-        public ObservableCollection<clsInventario> MySource { get; set; }
+        public ObservableCollection<clsInventario> MySource { get; set; } = new ObservableCollection<clsInventario>();
         private Cuantos _myModalPage;
         private RevisarPedido _revisarPedido;
         /// <summary>

@@ -1,4 +1,5 @@
 using System;
+using System.Collections.Concurrent;
 using System.Collections.Generic;
 using System.IO;
 using System.Linq;
@@ -117,5 +118,30 @@ namespace Blue.Tests
         }
 
         protected static void Hasta(Func<bool> condicion) => Assert.True(Espera(condicion), "no se cumplió a tiempo");
+
+        /// <summary>
+        /// A busy phone: what the app does after its awaits waits here, so a page opened meanwhile
+        /// is there before its data, until Suelta runs it.
+        /// </summary>
+        protected sealed class Retenida : SynchronizationContext, IDisposable
+        {
+            readonly SynchronizationContext previa = Current;
+            readonly ConcurrentQueue<(SendOrPostCallback, object)> cola = new ConcurrentQueue<(SendOrPostCallback, object)>();
+
+            public Retenida() => SetSynchronizationContext(this);
+
+            public override void Post(SendOrPostCallback d, object state) => cola.Enqueue((d, state));
+
+            public void Suelta(Func<bool> cargada)
+            {
+                SetSynchronizationContext(previa);
+                var limite = DateTime.Now.AddSeconds(10);
+                while ((!cargada() || !cola.IsEmpty) && DateTime.Now < limite)
+                    if (cola.TryDequeue(out var sigue)) sigue.Item1(sigue.Item2); else Thread.Sleep(20);
+                Assert.True(cargada(), "no cargó");
+            }
+
+            public void Dispose() => SetSynchronizationContext(previa);
+        }
     }
 }

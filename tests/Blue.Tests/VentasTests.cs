@@ -92,8 +92,13 @@ namespace Blue.Tests
         [Fact]
         public void UnaBusquedaFiltraPorDescripcionYDejaVender()
         {
-            var pedido = Toca<Pedido>("Ventas");
-            Filas<clsInventario>(pedido);
+            Pedido pedido;
+            using (var carga = new Retenida())
+            {
+                pedido = Toca<Pedido>("Ventas");
+                Vista<SearchBar>(pedido, "searchBar").Text = "c";
+                carga.Suelta(() => Vista<ItemsView>(pedido, "Cole").ItemsSource != null);
+            }
 
             Vista<SearchBar>(pedido, "searchBar").Text = "CACAHUATE";
 
