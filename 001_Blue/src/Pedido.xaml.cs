@@ -182,8 +182,9 @@ namespace Blue
         }
         private async void btnAceptar_Clicked(object sender, EventArgs e)
         {
-            // There is no review when nothing has been ordered.
-            if (GTotal == 0)
+            // There is no review when nothing has been ordered, and no second one when a quick
+            // second tap comes while the first is open (its reload would run twice).
+            if (GTotal == 0 || Navigation.ModalStack.Count > 0)
                 return;
             Application.Current.ModalPopping += Regreso;
             _revisarPedido = new RevisarPedido();

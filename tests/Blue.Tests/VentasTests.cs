@@ -142,6 +142,8 @@ namespace Blue.Tests
             Preferences.Set("FOLIO", "41");
             var pedido = Vende();
             var revisar = Revisa(pedido);
+            Toca(pedido, "btnAceptar");
+            Assert.Same(revisar, Arriba);
             Assert.Equal(new[] { "P002", "P001" }, Filas<clsInventario>(revisar).Select(p => p.Codigo));
             Assert.Equal("VENTAS MOSTRADOR", Vista<Label>(revisar, "lblNombreCliente").Text);
 
@@ -151,7 +153,7 @@ namespace Blue.Tests
             Hasta(() => Alerto("Pedido registrado con éxito"));
             Hasta(() => Arriba == pedido);
             Hasta(() => Vista<Label>(pedido, "lblTotal").Text == "$0.00");
-            Assert.All(Filas<clsInventario>(pedido), p => Assert.Equal(0, p.Cuantos));
+            Assert.Equal(new[] { 0.0, 0, 0 }, Filas<clsInventario>(pedido).Select(p => p.Cuantos));
             var orden = App.SQLiteDB.GetPedidos(false).Result.Single();
             Assert.Equal((41L, "MOSTR", "CONT", 74.5, 0.0, true), (orden.Folio, orden.Clave, orden.FP, orden.Total, orden.Saldo, orden.Pagada));
             var lineas = App.SQLiteDB.GetDetalle(41).Result.OrderBy(d => d.Codigo).ToList();
