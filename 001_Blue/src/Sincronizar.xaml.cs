@@ -66,8 +66,8 @@ namespace Blue
         /// </summary>
         private async void CargaClientes()
         {
-            // ShowLoading is not hidden anywhere in this method before the progress dialog and the
-            // final alert are shown.
+            // The loading dialog is hidden once the download is back, before the progress dialog
+            // and the final alert are shown.
             UserDialogs.Instance.ShowLoading("Descargando clientes.");
 
             List<clsClientes> Lista = new List<clsClientes>();            
@@ -75,6 +75,8 @@ namespace Blue
             clsServicio servicio = new clsServicio();
 
             Lista = await servicio.LlenaClientes();
+
+            UserDialogs.Instance.HideLoading();
 
             int total = Lista.Count();
 
@@ -156,6 +158,8 @@ namespace Blue
             clsServicio servicio = new clsServicio();
 
             Lista = await servicio.LlenaInventario();
+
+            UserDialogs.Instance.HideLoading();
 
             int total = Lista.Count();
 

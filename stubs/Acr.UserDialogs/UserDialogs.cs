@@ -20,11 +20,22 @@ namespace Acr.UserDialogs
     {
         public static IUserDialogs Instance { get; } = new ConsolaDialogs();
 
+        /// <summary>The title of the loading dialog while it is shown, else null.</summary>
+        public static string Cargando { get; private set; }
+
         class ConsolaDialogs : IUserDialogs
         {
-            public void ShowLoading(string title) => Console.WriteLine("[cargando] " + title);
+            public void ShowLoading(string title)
+            {
+                Cargando = title;
+                Console.WriteLine("[cargando] " + title);
+            }
 
-            public void HideLoading() => Console.WriteLine("[cargando] fin");
+            public void HideLoading()
+            {
+                Cargando = null;
+                Console.WriteLine("[cargando] fin");
+            }
 
             public IProgressDialog Progress(string title, Action onCancel, string cancelText, bool show)
             {

@@ -1,5 +1,6 @@
 using System;
 using System.Linq;
+using Acr.UserDialogs;
 using Blue.Modelo;
 using Xamarin.Essentials;
 using Xamarin.Forms;
@@ -59,6 +60,7 @@ namespace Blue.Tests
             Toca(pagina, "btnDescargarInventario");
 
             Hasta(() => Alerto("Inventario descargado con éxito. Número de registros 5"));
+            Assert.Null(UserDialogs.Cargando);
             var catalogo = App.SQLiteDB.GetInventario(false).Result;
             Assert.Equal(servidor.Almacen.Datos.Productos.Select(p => p.Codigo).OrderBy(c => c), catalogo.Select(p => p.Codigo).OrderBy(c => c));
             var papas = catalogo.Single(p => p.Codigo == "P001");
@@ -75,6 +77,7 @@ namespace Blue.Tests
             Toca(pagina, "btnDescargarClientes");
 
             Hasta(() => Alerto("Clientes descargados con éxito."));
+            Assert.Null(UserDialogs.Cargando);
             var clientes = App.SQLiteDB.GetClientes().Result.OrderBy(c => c.Clave).ToList();
             Assert.Equal(new[] { "C001", "C002", "C003" }, clientes.Select(c => c.Clave));
             Assert.Equal(("Tienda Don Pepe", 250.50), (clientes[1].Nombre, clientes[1].Saldo));
