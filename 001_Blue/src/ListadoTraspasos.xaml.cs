@@ -85,6 +85,9 @@ namespace Blue
             long IDDocto = modTraspaso.IDDocto;
 
             await Navigation.PushAsync(new ListadoPartidas(IDDocto));
+
+            // Clearing the selection lets the same document be tapped again after going back.
+            Cole.SelectedItem = null;
         }
 
     }

@@ -109,6 +109,9 @@ namespace Blue.Tests
             Hasta(() => Alerto("Documento cargado con éxito."));
             Hasta(() => App.SQLiteDB.ExisteCodigo("P001").Result.Single().Existencia == 25);
             Assert.Equal(2, App.SQLiteDB.ExisteCodigo("P003").Result.Single().Existencia);
+            traspasos.Navigation.PopAsync().Wait();
+            Elige<clsDoctosCab>(traspasos, d => d.Folio == 5001);
+            Hasta(() => Arriba is ListadoPartidas otra && otra != partidas);
         }
 
         [Fact]
