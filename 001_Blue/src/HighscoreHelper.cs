@@ -63,6 +63,13 @@ namespace Blue
             // Handler must be attached before RunWorkerAsync; calling Initialize twice throws
             // because the worker is already busy.
             bw.DoWork += new System.ComponentModel.DoWorkEventHandler(updWorker);
+            // A failed request ends updWorker with its exception; the error is written out and the
+            // worker starts again, without repeating the failed submit or fetch.
+            bw.RunWorkerCompleted += (sender, e) =>
+            {
+                System.Diagnostics.Debug.WriteLine(e.Error);
+                bw.RunWorkerAsync();
+            };
             bw.RunWorkerAsync();
 
             // Setting the flag here gets the first leaderboard fetched on the worker's next pass,
@@ -102,7 +109,7 @@ namespace Blue
 
         /// <summary>
         /// Runs for the life of the process, polling both flags every 150 ms; an exception in a
-        /// request ends the loop for good.
+        /// request ends the loop, and Initialize starts it again.
         /// </summary>
         static void updWorker(object sender, System.ComponentModel.DoWorkEventArgs e)
         {
@@ -112,6 +119,10 @@ namespace Blue
 
                 if (submitScore)
                 {
+                    // Cleared before the request, so a submit made while it is in flight is sent on
+                    // the next pass.
+                    submitScore = false;
+
                     // Values are put into the query unescaped, so a name or tag containing '&',
                     // '=' or spaces changes the request.
                     string res = Helpers.GetWebResponse(hsURL +
@@ -126,10 +137,6 @@ namespace Blue
                         (String.IsNullOrEmpty(_scoretag) ? "" : "&scoretag=" + _scoretag) +
                         (String.IsNullOrEmpty(_playertag) ? "" : "&playertag=" + _playertag));
 
-                    // Cleared only after the request returns, so a submit made while it was in
-                    // flight is dropped.
-                    submitScore = false;
-
                     fetchScores = true; // fetch scores right after score submission
                 }
 
@@ -137,13 +144,16 @@ namespace Blue
 
                 if (fetchScores)
                 {
+                    // Cleared first, so a fetch that fails is not repeated on every pass.
+                    fetchScores = false;
+
                     // The stats and highscore parsing below depends on this fixed line layout:
                     // stats in lines 0-9, the row count on line 11 and comma-separated rows from
                     // line 12.
                     string response = Helpers.GetWebResponse(hsURL + "?gethighscore=" + gameName + "&line=newline" + "&sort=slowest");
 
                     // Throws if the response has fewer than twelve lines or a row has fewer than
-                    // five fields, which ends the worker.
+                    // five fields, which ends this run of the worker.
                     string[] lines = response.Split(new[] { '\n' }, StringSplitOptions.RemoveEmptyEntries);
                     // update stats
                     if (lines.Length > 10)
@@ -198,8 +208,6 @@ namespace Blue
                                 stats[8] = "First played: " + (diff.Days == 0 ? diff.TotalMinutes.ToString("0") + " minutes ago" : diff.Days + " days ago");
                             }
                         }
-
-                    fetchScores = false;
                 }
                 // Polling interval; it bounds how soon a submit or fetch request is picked up.
                 Thread.Sleep(150);
