@@ -99,6 +99,8 @@ namespace Blue
             // screen state.
             if (level == null || Input.KeyPressed(Keys.F4))
             {
+                // As with Space below, the old level gives back its emitters.
+                level?.Dispose();
                 level = new Level(Rnd.Next());
                 level.player.Alive = false;
             }
@@ -124,6 +126,7 @@ namespace Blue
             if (mute && music.State == SoundState.Playing) music.Stop();
             if (!mute && music.State != SoundState.Playing)
             {
+                music.Dispose();
                 music = Data.Sfx["song1"].CreateInstance();
                 music.Play();
             }

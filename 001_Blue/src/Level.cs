@@ -169,7 +169,7 @@ namespace Blue
 		{
 			// Text and blip appear only once the ship crosses the given x threshold; blip keeps
 			// the sound to once per pass.
-			if (chatText != null && Position.X < Engine.GameRes.Y/2)
+			if (chatText != null && Position.X < Engine.GameRes.X/2)
 			{
 				sb.DrawString(Engine.font1, chatText, Position + new Vector2(-Engine.font1.MeasureString(chatText).X / 2, -24), Color.LightYellow);
 				if (!blip)
@@ -227,7 +227,9 @@ namespace Blue
 				rotVel = 0;
 				Rotation = 0;
 			}
-			else
+			// Only a ship turns back into the plain asteroid; an asteroid keeps the variant that
+			// the constructor chose.
+			else if (chatText != null)
 			{
 				chatText = null;
 				SourceRec = new Rectangle(133, 2, 16, 16);

@@ -199,7 +199,7 @@ class Particle2D
             Offset,
             Scale,
             SpriteEffects.None,
-            sys.DrawDepth += 0.00000001f);
+            sys.DrawDepth += 0.000001f);
     }
 }
 
@@ -260,7 +260,7 @@ class Emitter2D
     public void Define(Vector2 lineA, Vector2 lineB)
     {
         EmitterPosition = lineA;
-        EmitterArgs = lineB;
+        EmitterArgs = lineB - lineA;
         Type = EmitterType.Line;
     }
 
@@ -341,6 +341,10 @@ class Emitter2D
         // range.
         p.LifeTime = Tools.Randomize.Float(LifeTimeMin, Math.Max(LifeTimeMin, LifeTimeMax));
         p.Rotation = 0;
+        // A pooled particle may carry the scale, offset and tag that a hook gave it before.
+        p.Scale = Vector2.One;
+        p.Offset = Vector2.Zero;
+        p.Tag = null;
         p.Velocity = new Vector2(
             Tools.Randomize.Float(VelocityMin.X, VelocityMax.X),
             Tools.Randomize.Float(VelocityMin.Y, VelocityMax.Y));

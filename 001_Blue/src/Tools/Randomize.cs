@@ -63,7 +63,8 @@ namespace Tools
 
         public static Color Color()
         {
-            return new Color((byte)Int(0, 255), (byte)Int(0, 255), (byte)Int(0, 255));
+            // The upper bound is exclusive, so 256 lets a channel reach 255.
+            return new Color((byte)Int(0, 256), (byte)Int(0, 256), (byte)Int(0, 256));
         }
 
         public static Color Color(int minValue, int maxValue)
