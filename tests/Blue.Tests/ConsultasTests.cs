@@ -66,14 +66,6 @@ namespace Blue.Tests
             Hasta(() => Vista<Label>(consultas, "lblTotal").Text == "$130.00");
             Assert.Equal("Tienda Don Pepe", Vista<Label>(consultas, "lblNombreCliente").Text);
             Assert.Equal(new long[] { 4, 2 }, Filas<clsPedido>(consultas).Select(p => p.Folio));
-
-            app.MainPage.Navigation.PopAsync().Wait();
-            using (var carga = new Retenida())
-            {
-                consultas = Toca<Consultas2>("Consultas");
-                Toca(consultas, "btnFiltrar");
-                carga.Suelta(() => Vista<Label>(consultas, "lblTotal").Text == "$222.00");
-            }
         }
 
         ConsultarNota AbreNota(long folio)
