@@ -14,13 +14,7 @@ namespace Blue.Tests
             Producto("P002", "Cacahuate japonés 100g", 5, 18.5m);
             Producto("P003", "Palomitas de caramelo 80g", 0, 12);
 
-            ListadoInventario catalogo;
-            using (var carga = new Retenida())
-            {
-                catalogo = Toca<ListadoInventario>("Catálogo");
-                Vista<SearchBar>(catalogo, "searchBar").Text = "c";
-                carga.Suelta(() => Vista<ItemsView>(catalogo, "Cole").ItemsSource != null);
-            }
+            var catalogo = BuscaAntesDeCargar<ListadoInventario>("Catálogo", "c");
 
             var filas = Filas<clsInventario>(catalogo);
             Assert.Equal(new[] { ("P002", 18.5m, 17.5m, 5.0, false), ("P003", 12m, 11m, 0.0, true), ("P001", 15m, 14m, 10.0, false) },

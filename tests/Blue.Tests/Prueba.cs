@@ -143,5 +143,17 @@ namespace Blue.Tests
 
             public void Dispose() => SetSynchronizationContext(previa);
         }
+
+        /// <summary>Opens a page from Menu and types in its search bar before its list has loaded.</summary>
+        protected T BuscaAntesDeCargar<T>(string boton, string texto) where T : Page
+        {
+            using (var carga = new Retenida())
+            {
+                var pagina = Toca<T>(boton);
+                Vista<SearchBar>(pagina, "searchBar").Text = texto;
+                carga.Suelta(() => Vista<ItemsView>(pagina, "Cole").ItemsSource != null);
+                return pagina;
+            }
+        }
     }
 }

@@ -92,13 +92,7 @@ namespace Blue.Tests
         [Fact]
         public void UnaBusquedaFiltraPorDescripcionYDejaVender()
         {
-            Pedido pedido;
-            using (var carga = new Retenida())
-            {
-                pedido = Toca<Pedido>("Ventas");
-                Vista<SearchBar>(pedido, "searchBar").Text = "c";
-                carga.Suelta(() => Vista<ItemsView>(pedido, "Cole").ItemsSource != null);
-            }
+            var pedido = BuscaAntesDeCargar<Pedido>("Ventas", "c");
 
             Vista<SearchBar>(pedido, "searchBar").Text = "CACAHUATE";
 
