@@ -71,7 +71,7 @@ namespace Blue
                 // only the disabled button below prevents a second load from this page instance.
                 foreach (clsDoctosPart Partida in Partidas)
                 {
-                    App.SQLiteDB.AñadeExistencia(Partida.Cantidad, Partida.Codigo);
+                    await App.SQLiteDB.AñadeExistencia(Partida.Cantidad, Partida.Codigo);
                 }
                 await DisplayAlert("Mensaje", "Documento cargado con éxito.", "ok");
                 btnAceptar.IsEnabled = false;

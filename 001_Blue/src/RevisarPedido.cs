@@ -231,7 +231,7 @@ namespace Blue
                         Detalle.Devoluciones = 0;
 
                         await App.SQLiteDB.InsertaDetalle(Detalle);
-                        App.SQLiteDB.RebajaInventario(Temp.Cuantos, Temp.Codigo);
+                        await App.SQLiteDB.RebajaInventario(Temp.Cuantos, Temp.Codigo);
                     }
                 }
 

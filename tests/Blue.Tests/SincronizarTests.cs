@@ -107,7 +107,7 @@ namespace Blue.Tests
             Toca(partidas, "btnAceptar");
 
             Hasta(() => Alerto("Documento cargado con éxito."));
-            Hasta(() => App.SQLiteDB.ExisteCodigo("P001").Result.Single().Existencia == 25);
+            Assert.Equal(25, App.SQLiteDB.ExisteCodigo("P001").Result.Single().Existencia);
             Assert.Equal(2, App.SQLiteDB.ExisteCodigo("P003").Result.Single().Existencia);
             traspasos.Navigation.PopAsync().Wait();
             Elige<clsDoctosCab>(traspasos, d => d.Folio == 5001);

@@ -155,7 +155,7 @@ namespace Blue.Tests
             var ingreso = Assert.Single(App.SQLiteDB.GetIngresosANube().Result);
             Assert.Equal((41L, 74.5, "CONT"), (ingreso.IdFolio, ingreso.Total, ingreso.FP));
             Assert.Equal("42", Preferences.Get("FOLIO", ""));
-            Hasta(() => App.SQLiteDB.ExisteCodigo("P001").Result.Single().Existencia == 7);
+            Assert.Equal(7, App.SQLiteDB.ExisteCodigo("P001").Result.Single().Existencia);
             Hasta(() => App.SQLiteDB.GetInventario(true).Result.Count == 0);
             Assert.Equal(3, App.SQLiteDB.ExisteCodigo("P002").Result.Single().Existencia);
 
@@ -202,7 +202,7 @@ namespace Blue.Tests
             var linea = Assert.Single(App.SQLiteDB.GetDetalle(1).Result);
             Assert.Equal(("P002", 1.0, 18.00m, 18.0), (linea.Codigo, linea.Cantidad, linea.Precio, linea.Total));
             Assert.Empty(App.SQLiteDB.GetIngresosANube().Result);
-            Hasta(() => App.SQLiteDB.ExisteCodigo("P002").Result.Single().Existencia == 4);
+            Assert.Equal(4, App.SQLiteDB.ExisteCodigo("P002").Result.Single().Existencia);
             Assert.Equal(10, App.SQLiteDB.ExisteCodigo("P001").Result.Single().Existencia);
             Assert.Equal(("MOSTR", "VENTAS MOSTRADOR"), (Preferences.Get("CLIENTE", ""), Preferences.Get("NOMBRECLIENTE", "")));
 

@@ -282,19 +282,19 @@ namespace Blue.Data
             return db.InsertAsync(detalle);
         }
 
-        public void RebajaInventario(double Cantidad, string Codigo)
+        public Task RebajaInventario(double Cantidad, string Codigo)
         {
             string Qry;
             // No lower bound is applied, so stock can go negative.
             Qry = "UPDATE clsInventario set Existencia=Existencia - ? Where Codigo=?";
-            var i = db.QueryAsync<clsInventario>(Qry, Cantidad, Codigo);
+            return db.QueryAsync<clsInventario>(Qry, Cantidad, Codigo);
         }
 
-        public void AñadeExistencia(double Cantidad, string Codigo)
+        public Task AñadeExistencia(double Cantidad, string Codigo)
         {
             string Qry;
             Qry = "UPDATE clsInventario set Existencia=Existencia + ? Where Codigo=?";
-            var Dr = db.QueryAsync<clsInventario>(Qry, Cantidad, Codigo);
+            return db.QueryAsync<clsInventario>(Qry, Cantidad, Codigo);
         }
 
         public Task LiberaInventario()
