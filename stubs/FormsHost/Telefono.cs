@@ -21,7 +21,7 @@ namespace FormsHost
         /// <summary>Answers for the next alerts that offer two buttons, taken in order.</summary>
         public static ConcurrentQueue<bool> Respuestas { get; } = new ConcurrentQueue<bool>();
 
-        /// <summary>Every alert shown, as "title: message".</summary>
+        /// <summary>Every alert shown and answered, as "title: message".</summary>
         public static List<string> Alertas { get; } = new List<string>();
 
         static bool iniciado;
@@ -64,13 +64,14 @@ namespace FormsHost
 
         static void Alerta(Page pagina, AlertArguments args)
         {
-            lock (Alertas)
-                Alertas.Add(args.Title + ": " + args.Message);
             Console.WriteLine("[alerta] " + args.Title + ": " + args.Message + " [" + args.Accept + "] [" + args.Cancel + "]");
             bool respuesta = true;
             if (args.Accept != null && Respuestas.TryDequeue(out bool dada))
                 respuesta = dada;
             args.SetResult(respuesta);
+            // Kept once answered: by then the app has gone on up to its next wait.
+            lock (Alertas)
+                Alertas.Add(args.Title + ": " + args.Message);
         }
 
         class Pantalla : DeviceInfo

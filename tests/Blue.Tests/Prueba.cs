@@ -40,7 +40,9 @@ namespace Blue.Tests
             lock (Telefono.Alertas) Telefono.Alertas.Clear();
             File.Delete(Path.Combine(Datos, "Preferences.json"));
             File.Delete(ImpresoraBluetooth.Archivo(ImpresoraBluetooth.Nombre));
-            _ = App.SQLiteDB; // makes the tables, which are then emptied
+            // Writes that the last test's app left unawaited land before the tables are emptied.
+            SpinWait.SpinUntil(() => ThreadPool.PendingWorkItemCount == 0, 5000);
+            App.SQLiteDB.GetPedidos(false).Wait(); // makes the tables, which are then emptied
             using (var db = new SQLiteConnection(Path.Combine(Datos, "Pedidos.db3")))
                 foreach (var tabla in new[] { "clsInventario", "clsClientes", "clsPedido", "clsDetalle", "clsIngresos" })
                     db.Execute("DELETE FROM " + tabla);
