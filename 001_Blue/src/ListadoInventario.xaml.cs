@@ -4,8 +4,10 @@ using System.Collections.Generic;
 using System.Collections.ObjectModel;
 using System.Linq;
 using Blue.Modelo;
+using Xamarin.Forms.Xaml;
 namespace Blue
 {
+    [XamlCompilation(XamlCompilationOptions.Compile)]
     public partial class ListadoInventario : ContentPage
     {
         /// <summary>
