@@ -7,12 +7,11 @@ using Microsoft.Xna.Framework.Graphics;
 
 #region Particle2D System
 
-// delegates
-
-delegate void Particle2DEvent(Particle2D particle);
-delegate void Emitter2DEvent(Emitter2D emitter);
-
-// class
+/// <summary>
+/// Callbacks that receive the emitter or particle they concern.
+/// </summary>
+internal delegate void Emitter2DEvent(Emitter2D e);
+internal delegate void Particle2DEvent(Particle2D p);
 
 class Particle2DSystem
 {
