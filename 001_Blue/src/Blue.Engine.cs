@@ -16,7 +16,7 @@ namespace Blue
         /// Fixed internal resolution; everything renders at this size and is scaled to the window
         /// in Draw.
         /// </summary>
-        public static Point2 GameRes = new Point2(512, 260);
+        public static Point GameRes = new Point(512, 260);
 
         public static Random Rnd = new Random();
 
