@@ -17,8 +17,8 @@ namespace Blue.Selectors
             // would throw.
             if (container != null)
             {
-                var AA = item as clsInventario;
-                if (AA.Cuantos > 0)
+                var producto = item as clsInventario;
+                if (producto.Cuantos > 0)
                     return itemsView.Resources["productWithOffer"] as DataTemplate;
                 else
                     return itemsView.Resources["product"] as DataTemplate;

@@ -17,8 +17,8 @@ namespace Blue.Selectors
             // would throw.
             if (container != null)
             {
-                var coche = item as clsClientes;
-                if (coche.Uno==false)
+                var cliente = item as clsClientes;
+                if (cliente.Uno==false)
                     return itemsView.Resources["light"] as DataTemplate;
                 else
                     return itemsView.Resources["dark"] as DataTemplate;

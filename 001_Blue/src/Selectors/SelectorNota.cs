@@ -17,8 +17,8 @@ namespace Blue.Selectors
             // would throw.
             if (container != null)
             {
-                var AA = item as clsDetalle;
-                if (AA.Devoluciones == 0)
+                var detalle = item as clsDetalle;
+                if (detalle.Devoluciones == 0)
                     return itemsView.Resources["productWithOffer"] as DataTemplate;
                 else
                     return itemsView.Resources["product"] as DataTemplate;

@@ -15,14 +15,14 @@ namespace Blue.Selectors
             var itemsView = container as CollectionView;
             if (container != null)
             {
-                clsPedido P = (item as clsPedido);
-                if (P.FP == "CONT")
+                clsPedido pedido = item as clsPedido;
+                if (pedido.FP == "CONT")
                     return itemsView.Resources["Contado"] as DataTemplate;
-                if (P.FP == "REG")
+                if (pedido.FP == "REG")
                     return itemsView.Resources["Regalos"] as DataTemplate;
-                if (P.FP == "CRED")
+                if (pedido.FP == "CRED")
                     return itemsView.Resources["Credito"] as DataTemplate;
-                if (P.FP == "CONS")
+                if (pedido.FP == "CONS")
                     return itemsView.Resources["Consignado"] as DataTemplate;
 
             }

@@ -15,8 +15,8 @@ namespace Blue.Selectors
             // item would throw.
             if (container != null)
             {
-                var AA = item as clsInventario;
-                if (AA.Uno == false)
+                var producto = item as clsInventario;
+                if (producto.Uno == false)
                     return itemsView.Resources["productoUno"] as DataTemplate;
                 else
                     return itemsView.Resources["productoDos"] as DataTemplate;
