@@ -30,28 +30,28 @@ namespace Blue.Data
             Qry = "UPDATE clsInventario set Existencia=0";
             // QueryAsync is not awaited here or in the other void methods, so the caller returns
             // before the update finishes and any failure goes unobserved.
-            var Dr = db.QueryAsync<clsInventario>(Qry);
+            db.QueryAsync<clsInventario>(Qry);
         }
         public void DesmarcaPedido()
         {
             string Qry;
             Qry = "UPDATE clsPedido set Sincronizado=0";
-            var Dr = db.QueryAsync<clsPedido>(Qry);
+            db.QueryAsync<clsPedido>(Qry);
 
             Qry = "UPDATE clsIngresos set Sincronizado=0";
-            var Dr1 = db.QueryAsync<clsIngresos>(Qry);
+            db.QueryAsync<clsIngresos>(Qry);
         }
         public void DeleteAllPedidos()
         {
             string Qry;
             Qry = "DELETE from clsPedido";
-            var Dr = db.QueryAsync<clsPedido>(Qry);
+            db.QueryAsync<clsPedido>(Qry);
 
             Qry = "DELETE from clsDetalle";
-            var Dr1 = db.QueryAsync<clsDetalle>(Qry);
+            db.QueryAsync<clsDetalle>(Qry);
 
             Qry = "DELETE from clsIngresos";
-            var Dr2 = db.QueryAsync<clsIngresos>(Qry);
+            db.QueryAsync<clsIngresos>(Qry);
         }
 
         /// <summary>
@@ -151,7 +151,7 @@ namespace Blue.Data
         {
             string Qry;
             Qry = "UPDATE clsPedido set Saldo=0, Status='A', Pagada=1 Where Folio=" + IDFolio.ToString();
-            var i = db.QueryAsync<clsPedido>(Qry);
+            db.QueryAsync<clsPedido>(Qry);
         }
 
         public void RealizaDevolucion(long IDFolio,double Monto)
@@ -160,7 +160,7 @@ namespace Blue.Data
             // A return lowers the balance and raises Devoluciones by the same amount, and clears
             // Sincronizado so the order is uploaded again.
             Qry = "UPDATE clsPedido set Saldo=Saldo - ?, Devoluciones = Devoluciones + ?, Sincronizado=0 Where Folio=" + IDFolio.ToString();
-            var i = db.QueryAsync<clsPedido>(Qry, Monto, Monto);
+            db.QueryAsync<clsPedido>(Qry, Monto, Monto);
         }
 
         public void RealizaDevolucionPartida(long IDFolio,string Codigo,double Cantidad)
@@ -169,10 +169,10 @@ namespace Blue.Data
             // The line quantity drops and stock rises by the same Cantidad; both updates key on
             // Codigo, so the detail and inventory changes stay paired.
             Qry = "UPDATE clsDetalle set Cantidad = Cantidad - ?, Devoluciones = Devoluciones + ? Where Codigo = ? and IdFolio =" + IDFolio.ToString();
-            var i = db.QueryAsync<clsDetalle>(Qry, Cantidad, Cantidad, Codigo);
+            db.QueryAsync<clsDetalle>(Qry, Cantidad, Cantidad, Codigo);
 
             Qry = "UPDATE clsInventario set Existencia=Existencia + ? Where Codigo=?";
-            var j = db.QueryAsync<clsInventario>(Qry, Cantidad, Codigo);
+            db.QueryAsync<clsInventario>(Qry, Cantidad, Codigo);
         }
 
         public void QuitaPartida(string Codigo)
@@ -180,35 +180,33 @@ namespace Blue.Data
             string Qry;
             // Removes a product from the current order and resets its order price to Precio1.
             Qry = "UPDATE clsInventario set Cuantos=0, Total=0, PrecioPedido=Precio1 Where Codigo=?";
-            var i = db.QueryAsync<clsInventario>(Qry, Codigo);
+            db.QueryAsync<clsInventario>(Qry, Codigo);
         }
 
         public void CancelaPedido(long Folio)
         {
             string Qry;
             Qry = "UPDATE clsPedido set Status='C' Where Folio=" + Folio.ToString();
-            var i = db.QueryAsync<clsPedido>(Qry);
+            db.QueryAsync<clsPedido>(Qry);
         }
 
         public void Actualiza(string Codigo,double Cuantos,decimal Precio)
         {
             string Qry;
             double Total;
-            decimal x;
-            x = Precio;
             // The decimal price is converted to double before multiplying, so Total may carry
             // floating-point rounding; a price of 2.50 with 3 units gives 7.5.
-            Total = (double)x;
+            Total = (double)Precio;
             Total = Total * Cuantos;
             Qry = "UPDATE clsInventario set Cuantos=?, PrecioPedido= ?, Total= ? Where Codigo=?";
-            var i = db.QueryAsync<clsInventario>(Qry, Cuantos, Precio, Total, Codigo);
+            db.QueryAsync<clsInventario>(Qry, Cuantos, Precio, Total, Codigo);
         }
 
         public void EditaExistencia(string Codigo,double Existencia)
         {
             string Qry;
             Qry = "UPDATE clsInventario set Existencia=? Where Codigo=?";
-            var i = db.QueryAsync<clsInventario>(Qry, Existencia, Codigo);
+            db.QueryAsync<clsInventario>(Qry, Existencia, Codigo);
         }
 
         public void ActualizaPedidos()
@@ -216,21 +214,21 @@ namespace Blue.Data
             string Qry;
             // Marks every order as synchronized, not only the ones just uploaded.
             Qry = "UPDATE clsPedido set Sincronizado=1";
-            var i = db.QueryAsync<clsPedido>(Qry);
+            db.QueryAsync<clsPedido>(Qry);
         }
 
         public void ActualizaIngresos()
         {
             string Qry;
             Qry = "UPDATE clsIngresos set Sincronizado=1";
-            var i = db.QueryAsync<clsIngresos>(Qry);
+            db.QueryAsync<clsIngresos>(Qry);
         }
 
         public void CuantosIguala0()
         {
             string Qry;
             Qry = "UPDATE clsInventario set Cuantos=0";
-            var i = db.QueryAsync<clsInventario>(Qry);
+            db.QueryAsync<clsInventario>(Qry);
         }
 
         public Task EliminaInventario()
