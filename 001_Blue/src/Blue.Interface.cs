@@ -135,7 +135,7 @@ namespace Blue
                 }
                 else
                 {
-                    textShadowed(sb, "Time: " + Engine.level.Time.TotalSeconds.ToString("0.00"), new Vector2((int)(centerX), 24), black, 2, true);
+                    textShadowed(sb, "Time: " + Engine.level.Time.TotalSeconds.ToString("0.00"), new Vector2(centerX, 24), black, 2, true);
                 }
             }
         }
