@@ -27,20 +27,20 @@ namespace Blue {
       // Must run before the device preference is restored, because the loop below searches the
       // picker items this call fills.
       GetDeviceList();
-      string mPrecio = Preferences.Get("EMPRESA", "");
-      if (mPrecio != "")
-        txtEmpresa.Text = mPrecio;
-      mPrecio = Preferences.Get("USUARIO", "");
-      if (mPrecio != "")
-        txtUsuario.Text = mPrecio;
+      string valor = Preferences.Get("EMPRESA", "");
+      if (valor != "")
+        txtEmpresa.Text = valor;
+      valor = Preferences.Get("USUARIO", "");
+      if (valor != "")
+        txtUsuario.Text = valor;
 
       // Restores the saved printer only if its name is still in the paired list; setting
       // SelectedIndex fires the handler, which fills selectedDevice and rewrites the same
       // preference.
-      mPrecio = Preferences.Get("DISPOSITIVO", "");
-      if (mPrecio != "") {
+      valor = Preferences.Get("DISPOSITIVO", "");
+      if (valor != "") {
         for (int i = 0; i < MyDevicePicker.Items.Count; i++) {
-          if (MyDevicePicker.Items[i] == mPrecio) {
+          if (MyDevicePicker.Items[i] == valor) {
             MyDevicePicker.SelectedIndex = i;
             break;
           }
@@ -110,13 +110,13 @@ namespace Blue {
       if (string.IsNullOrEmpty(selectedDevice)) {
         await DisplayAlert("Mensaje", "No has especificado el dispositivo Bluetooth donde se realizará la impresión.", "Aceptar");
       }
-      string mEmpresa = (this.txtUsuario.Text ?? "").Trim();
-      mEmpresa = mEmpresa.ToUpper();
-      Preferences.Set("USUARIO", mEmpresa);
+      string valor = (this.txtUsuario.Text ?? "").Trim();
+      valor = valor.ToUpper();
+      Preferences.Set("USUARIO", valor);
       // Text is not null here because the empty check above returned early.
-      mEmpresa = this.txtEmpresa.Text.Trim();
-      mEmpresa = mEmpresa.ToUpper();
-      Preferences.Set("EMPRESA", mEmpresa);
+      valor = this.txtEmpresa.Text.Trim();
+      valor = valor.ToUpper();
+      Preferences.Set("EMPRESA", valor);
       await DisplayAlert("Mensaje", "Configuración realizada con éxito.", "Ok");
       await this.Navigation.PopAsync();
     }

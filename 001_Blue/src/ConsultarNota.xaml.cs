@@ -29,12 +29,12 @@ namespace Blue
 
         private string FP = "";
         
-        public ConsultarNota(long IdFolio, string NClicente, string fp, bool Sincronizado, double Saldo)
+        public ConsultarNota(long IdFolio, string NombreCliente, string fp, bool Sincronizado, double Saldo)
         {
             InitializeComponent();
             NavigationPage.SetHasNavigationBar(this, false);
             IDFolio = IdFolio;
-            lblNombreCliente.Text = NClicente;
+            lblNombreCliente.Text = NombreCliente;
             FP = fp;
             SaldoTotal = Saldo;
 
@@ -71,12 +71,12 @@ namespace Blue
 
         public async void ListaProductos()
         {
-            List<Modelo.clsDetalle> db = await App.SQLiteDB.GetDetalle(IDFolio);
+            List<Modelo.clsDetalle> detalles = await App.SQLiteDB.GetDetalle(IDFolio);
             
-            if(db != null)
+            if(detalles != null)
             {
                 MySource = new ObservableCollection<Modelo.clsDetalle>();
-                foreach (var vobj in db)
+                foreach (var vobj in detalles)
                 {
                     Modelo.clsDetalle obj = new Modelo.clsDetalle();
                     obj.Codigo = vobj.Codigo;
@@ -139,10 +139,9 @@ namespace Blue
             var obj = e.CurrentSelection.FirstOrDefault() as Modelo.clsDetalle;
             CodigoSel = obj.Codigo;
 
-            var currentSelection = e.CurrentSelection.FirstOrDefault();
             // The position is kept so HandleModalPopping can write the captured quantity back to
             // the same line in MySource.
-            indice = Cole.ItemsSource.Cast<Modelo.clsDetalle>().ToList().IndexOf<object>(currentSelection);
+            indice = Cole.ItemsSource.Cast<Modelo.clsDetalle>().ToList().IndexOf(obj);
 
             // A handler is subscribed for each opened modal and removed once that modal closes.
             // Without the removal, handlers would pile up across selections.

@@ -25,22 +25,22 @@ namespace Blue
 
             // Three separate queries, one per payment kind; the kind codes must match what is
             // stored with each income row. An empty result leaves that sum at 0.
-            var I = await App.SQLiteDB.GetIngresosFecha(FechaI, FechaF, "CONT");
-            foreach (var listing in I)
+            var contado = await App.SQLiteDB.GetIngresosFecha(FechaI, FechaF, "CONT");
+            foreach (var ingreso in contado)
             {
-                Cont = Cont + listing.Total;
+                Cont = Cont + ingreso.Total;
             }
 
-            var F = await App.SQLiteDB.GetIngresosFecha(FechaI, FechaF, "CRED");
-            foreach (var listing in F)
+            var credito = await App.SQLiteDB.GetIngresosFecha(FechaI, FechaF, "CRED");
+            foreach (var ingreso in credito)
             {
-                Cred = Cred + listing.Total;
+                Cred = Cred + ingreso.Total;
             }
 
-            var S = await App.SQLiteDB.GetIngresosFecha(FechaI, FechaF, "CONS");
-            foreach (var listing in S)
+            var consignado = await App.SQLiteDB.GetIngresosFecha(FechaI, FechaF, "CONS");
+            foreach (var ingreso in consignado)
             {
-                Cons = Cons + listing.Total;
+                Cons = Cons + ingreso.Total;
             }
 
             // A fixed en-US culture keeps the dollar format whatever the device locale is, so

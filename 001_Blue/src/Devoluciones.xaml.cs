@@ -48,13 +48,13 @@ namespace Blue
         }
         void txtPrecio_Focused(object sender, FocusEventArgs e)
         {
-            var loginEntry = sender as Entry;
+            var entry = sender as Entry;
 
             // Selecciona todo el texto.
-            if (loginEntry != null)
+            if (entry != null)
             {
-                loginEntry.CursorPosition = 0;
-                loginEntry.SelectionLength = loginEntry.Text?.Length ?? 0;
+                entry.CursorPosition = 0;
+                entry.SelectionLength = entry.Text?.Length ?? 0;
             }
         }
         void txtPrecio_Completed(object sender, EventArgs e)
@@ -72,7 +72,7 @@ namespace Blue
             double result;
             // The price is read with currency styles in the current culture because it was written
             // with "N2", so group separators such as "1,234.50" still parse.
-            bool wf = Double.TryParse(txtPrecio.Text, NumberStyles.Currency, CultureInfo.CurrentCulture, out result);
+            Double.TryParse(txtPrecio.Text, NumberStyles.Currency, CultureInfo.CurrentCulture, out result);
             Precio = (decimal)result;
 
         }

@@ -44,14 +44,14 @@ namespace Blue
 
             clsServicio servicio = new clsServicio();
 
-            var rutasRows = await servicio.MostrarTraspasos(periodoI);
+            var traspasos = await servicio.MostrarTraspasos(periodoI);
 
             // A fresh collection per load, so results from an earlier date never mix with the new
             // ones.
             MySource = new ObservableCollection<clsDoctosCab>();
             MySource.Clear();
 
-                foreach (clsDoctosCab item in rutasRows)
+                foreach (clsDoctosCab item in traspasos)
                 {
                     clsDoctosCab TrasLoc = new clsDoctosCab();
                     TrasLoc.Folio = item.Folio;

@@ -29,28 +29,28 @@ namespace Blue
 
         private async void ListaProductos()
         {
-            var sms = await App.SQLiteDB.GetInventario(false);
+            var productos = await App.SQLiteDB.GetInventario(false);
 
-            if (sms != null)
+            if (productos != null)
             {
                 MySource = new ObservableCollection<clsInventario>();
-                foreach (var sm in sms)
+                foreach (var producto in productos)
                 {
 
                     var inv = new clsInventario()
                     {
-                        Linea = sm.Linea,
-                        Codigo = sm.Codigo,
-                        Descripcion = sm.Descripcion,
-                        Existencia = sm.Existencia,
-                        Precio1 = sm.PrecioPedido,
-                        Precio2 = sm.Precio2,
-                        Precio3 = sm.Precio3,
-                        Precio4 = sm.Precio4,
-                        PrecioPedido = sm.PrecioPedido,
+                        Linea = producto.Linea,
+                        Codigo = producto.Codigo,
+                        Descripcion = producto.Descripcion,
+                        Existencia = producto.Existencia,
+                        Precio1 = producto.PrecioPedido,
+                        Precio2 = producto.Precio2,
+                        Precio3 = producto.Precio3,
+                        Precio4 = producto.Precio4,
+                        PrecioPedido = producto.PrecioPedido,
                         Apartados = 0,
                         Vendidos = 0,
-                        Cuantos = sm.Cuantos,
+                        Cuantos = producto.Cuantos,
                     };
                     MySource.Add(inv);
 
@@ -67,11 +67,10 @@ namespace Blue
             if (e.CurrentSelection.Count == 0)
                 return;
 
-            var currentSelection = (e.CurrentSelection.FirstOrDefault() as clsInventario);
+            var currentSelection = e.CurrentSelection.FirstOrDefault() as clsInventario;
             CodigoSel = currentSelection.Codigo;
-            var firstItem = e.CurrentSelection.FirstOrDefault();
             // The position is kept so the handler can update the same row after the dialog closes.
-            indice = ((IEnumerable<object>)(Cole.ItemsSource).Cast<clsInventario>().ToList()).IndexOf(firstItem);
+            indice = Cole.ItemsSource.Cast<clsInventario>().ToList().IndexOf(currentSelection);
 
             // Subscribed per selection and removed only when this page's modal pops, so each tap
             // adds exactly one handler for the dialog it opens.
@@ -85,10 +84,10 @@ namespace Blue
         {
             if (e.Modal == _myModalPage)
             {
-                double club = _myModalPage.Cantidad;
+                double cantidad = _myModalPage.Cantidad;
                 if (_myModalPage.Ok == true)
                 {
-                    MySource[indice].Existencia = club;
+                    MySource[indice].Existencia = cantidad;
                 }
 
 

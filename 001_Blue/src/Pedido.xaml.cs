@@ -53,21 +53,21 @@ namespace Blue
                 MySource = new ObservableCollection<clsInventario>();
                 foreach (var clsInv in Lista)
                 {
-                    clsInventario F = new clsInventario();
-                    F.Linea = clsInv.Linea;
-                    F.Codigo = clsInv.Codigo;
-                    F.Descripcion = clsInv.Descripcion;
-                    F.Existencia = clsInv.Existencia;
-                    F.Precio1 = clsInv.PrecioPedido;
-                    F.Precio2 = clsInv.Precio2;
-                    F.Precio3 = clsInv.Precio3;
-                    F.Precio4 = clsInv.Precio4;
-                    F.PrecioPedido = clsInv.PrecioPedido;
-                    F.Apartados = 0;
-                    F.Vendidos = 0;
-                    F.Cuantos = clsInv.Cuantos;
-                    MySource.Add(F);
-                    Inventario.Add(F);
+                    clsInventario producto = new clsInventario();
+                    producto.Linea = clsInv.Linea;
+                    producto.Codigo = clsInv.Codigo;
+                    producto.Descripcion = clsInv.Descripcion;
+                    producto.Existencia = clsInv.Existencia;
+                    producto.Precio1 = clsInv.PrecioPedido;
+                    producto.Precio2 = clsInv.Precio2;
+                    producto.Precio3 = clsInv.Precio3;
+                    producto.Precio4 = clsInv.Precio4;
+                    producto.PrecioPedido = clsInv.PrecioPedido;
+                    producto.Apartados = 0;
+                    producto.Vendidos = 0;
+                    producto.Cuantos = clsInv.Cuantos;
+                    MySource.Add(producto);
+                    Inventario.Add(producto);
                     // The running total is quantity times the order price. For example, 3 units at
                     // 12.50 add 37.50.
                     Precio = (double)clsInv.PrecioPedido;
@@ -83,12 +83,12 @@ namespace Blue
         {
             double Precio;
             GTotal = 0;
-            foreach (clsInventario H in Inventario)
+            foreach (clsInventario producto in Inventario)
             {
-                if (H.Cuantos > 0)
+                if (producto.Cuantos > 0)
                 {
-                    Precio = (double)H.PrecioPedido;
-                    GTotal += H.Cuantos * Precio;
+                    Precio = (double)producto.PrecioPedido;
+                    GTotal += producto.Cuantos * Precio;
                 }
             }
             lblTotal.Text = GTotal.ToString("C", new System.Globalization.CultureInfo("en-US"));
@@ -99,18 +99,15 @@ namespace Blue
             // selection, and this check ignores that call.
             if (e.CurrentSelection.Count == 0)
                 return;
-            var currentSelection = e.CurrentSelection;
-            clsInventario Get = e.CurrentSelection.FirstOrDefault() as clsInventario;
-            CodigoSel = Get.Codigo;
-            var value_ = e.CurrentSelection.FirstOrDefault();
+            clsInventario producto = e.CurrentSelection.FirstOrDefault() as clsInventario;
+            CodigoSel = producto.Codigo;
             // The index is taken within the list as it is shown. With a search active it is a
             // position in the filtered list, not in Inventario.
-            var myIndex = ((IEnumerable<clsInventario>)Cole.ItemsSource).Cast<clsInventario>().ToList().IndexOf(value_);
-            indice = myIndex;
+            indice = ((IEnumerable<clsInventario>)Cole.ItemsSource).ToList().IndexOf(producto);
             // The handler is added for each dialog and removed in HandleModalPopping, so it runs
             // only once per dialog.
             Application.Current.ModalPopping += HandleModalPopping;
-            _myModalPage = new Cuantos(Get.Codigo, Get.Descripcion, Get.PrecioPedido, Get.Existencia, Get.Cuantos);
+            _myModalPage = new Cuantos(producto.Codigo, producto.Descripcion, producto.PrecioPedido, producto.Existencia, producto.Cuantos);
             await Navigation.PushModalAsync(_myModalPage);
         }
         private void HandleModalPopping(object sender, ModalPoppingEventArgs e)
@@ -156,21 +153,21 @@ namespace Blue
                 {
                     foreach (var clsInv in Lista)
                     {
-                        clsInventario F = new clsInventario();
-                        F.Linea = clsInv.Linea;
-                        F.Codigo = clsInv.Codigo;
-                        F.Descripcion = clsInv.Descripcion;
-                        F.Existencia = clsInv.Existencia;
-                        F.Precio1 = clsInv.PrecioPedido;
-                        F.Precio2 = clsInv.Precio2;
-                        F.Precio3 = clsInv.Precio3;
-                        F.Precio4 = clsInv.Precio4;
-                        F.PrecioPedido = clsInv.PrecioPedido;
-                        F.Apartados = 0;
-                        F.Vendidos = 0;
-                        F.Cuantos = clsInv.Cuantos;
-                        MySource.Add(F);
-                        Inventario.Add(F);
+                        clsInventario producto = new clsInventario();
+                        producto.Linea = clsInv.Linea;
+                        producto.Codigo = clsInv.Codigo;
+                        producto.Descripcion = clsInv.Descripcion;
+                        producto.Existencia = clsInv.Existencia;
+                        producto.Precio1 = clsInv.PrecioPedido;
+                        producto.Precio2 = clsInv.Precio2;
+                        producto.Precio3 = clsInv.Precio3;
+                        producto.Precio4 = clsInv.Precio4;
+                        producto.PrecioPedido = clsInv.PrecioPedido;
+                        producto.Apartados = 0;
+                        producto.Vendidos = 0;
+                        producto.Cuantos = clsInv.Cuantos;
+                        MySource.Add(producto);
+                        Inventario.Add(producto);
                         Precio = (double)clsInv.PrecioPedido;
                         GTotal += Precio * clsInv.Cuantos;
                     }
@@ -220,7 +217,6 @@ namespace Blue
         { 
             for(int i = 0; i < Inventario.Count; i++)
             {
-                clsInventario Anexar = new clsInventario();
                 if(Inventario[i].Codigo == Codigo)
                 {
                     Inventario[i].Cuantos = Cuantos;

@@ -15,9 +15,9 @@ public sealed class Perlin
         // The same seed gives the same table and therefore the same noise.
         Seed = seed;
         values = new int[RANDOM_SIZE * 2];
-        Random Perlin = new Random(seed);
+        Random random = new Random(seed);
         byte[] Rand = new byte[RANDOM_SIZE];
-        Perlin.NextBytes(Rand);
+        random.NextBytes(Rand);
         for (int i = 0; i < RANDOM_SIZE; i++)
             values[RANDOM_SIZE + i] = values[i] = Rand[i];
     }

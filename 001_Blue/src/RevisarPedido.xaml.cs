@@ -18,7 +18,7 @@ namespace Blue
         private double GTotal = 0;
         AyudaClientes _myModalPage;
         Boolean Corte;
-        Cuantos _Cuamtos;
+        Cuantos _cuantos;
         private int indice;
         private int opcionPicker = -1;
 
@@ -81,12 +81,12 @@ namespace Blue
 
         private void Regreso(object sender, ModalPoppingEventArgs e)
         {
-            if (e.Modal == _Cuamtos)
+            if (e.Modal == _cuantos)
             {
-                var vCantidad = _Cuamtos.Cantidad;
-                var vPrecio = _Cuamtos.Precio;
+                var vCantidad = _cuantos.Cantidad;
+                var vPrecio = _cuantos.Precio;
 
-                if (_Cuamtos.Ok)
+                if (_cuantos.Ok)
                 {
                     MySource[indice].Cuantos = vCantidad;
                     MySource[indice].PrecioPedido = vPrecio;
@@ -123,20 +123,18 @@ namespace Blue
                 return;
             }
 
-            var current = e.CurrentSelection;
-            var _producto = e.CurrentSelection.FirstOrDefault() as clsInventario;
-            var currentItem = e.CurrentSelection.FirstOrDefault();
+            var producto = e.CurrentSelection.FirstOrDefault() as clsInventario;
             // Position of the tapped row in the bound list, or -1 if ItemsSource is not a list of
             // clsInventario. Regreso writes the edited values back through this index.
-            indice = (Cole.ItemsSource as IEnumerable<clsInventario>)?.ToList().IndexOf((clsInventario)currentItem) ?? -1;
+            indice = (Cole.ItemsSource as IEnumerable<clsInventario>)?.ToList().IndexOf(producto) ?? -1;
             // Subscribed on every selection. It is removed only inside Regreso, and only when the
-            // popped modal is this _Cuamtos.
+            // popped modal is this _cuantos.
             Application.Current.ModalPopping += Regreso;
 
             // PrecioPedido is filled when loading and kept by Regreso, so the dialog opens with the
             // order price, not a list price.
-            _Cuamtos = new Cuantos(_producto.Codigo, _producto.Descripcion, _producto.PrecioPedido, _producto.Existencia, _producto.Cuantos);
-            await Navigation.PushModalAsync(_Cuamtos);
+            _cuantos = new Cuantos(producto.Codigo, producto.Descripcion, producto.PrecioPedido, producto.Existencia, producto.Cuantos);
+            await Navigation.PushModalAsync(_cuantos);
         }
 
         private async void btnAceptar_Clicked(object sender, EventArgs e)
@@ -323,8 +321,7 @@ namespace Blue
         /// </summary>
         private void SwipeItem_Invoked(object sender, EventArgs e)
         {
-            var item = (sender as SwipeItem).BindingContext;
-            clsInventario Producto = (clsInventario)item;
+            clsInventario Producto = (clsInventario)(sender as SwipeItem).BindingContext;
             App.SQLiteDB.QuitaPartida(Producto.Codigo);
             MySource.Remove(Producto);
             GTotal = 0;

@@ -321,14 +321,14 @@ namespace Blue
             txtDireccionIP.Text = IP;
             UserDialogs.Instance.ShowLoading("Probando cónexion.");
 
-            var snack = new clsResultadoAPI();
+            var resultado = new clsResultadoAPI();
 
             try
             {
                 clsServicio servicio = new clsServicio();
-                snack = await servicio.EstadoIP(IP);
+                resultado = await servicio.EstadoIP(IP);
 
-                var inicio = snack.mensaje;
+                var inicio = resultado.mensaje;
                 // Substring(0, 5) throws when the message is shorter than five characters. The
                 // catch below then handles it as a failed connection, and the buttons stay
                 // disabled.
@@ -336,7 +336,7 @@ namespace Blue
 
                 UserDialogs.Instance.HideLoading();
 
-                await DisplayAlert("Mensaje", snack.mensaje, "ok");
+                await DisplayAlert("Mensaje", resultado.mensaje, "ok");
 
                 // Only a message that does not start with "Error" unlocks the sync buttons. The
                 // address entry and the test button are then locked until the page is created

@@ -8,7 +8,6 @@ using Xamarin.Forms.Xaml;
 
 namespace Blue
 {
-    // Totalizados.xaml.cs
     [XamlCompilation(XamlCompilationOptions.Compile)]
     public partial class Totalizados
     {
@@ -29,23 +28,23 @@ namespace Blue
             // product with no sales in the range is still listed with 0.
             clsInventario[] totales = new clsInventario[productosList.Count];
             int i = 0;
-            foreach (clsInventario enc in productosList)
+            foreach (clsInventario producto in productosList)
             {
                 totales[i] = new clsInventario
                 {
-                    Codigo = enc.Codigo,
-                    Descripcion = enc.Descripcion,   
+                    Codigo = producto.Codigo,
+                    Descripcion = producto.Descripcion,   
                     Cuantos=0
                 };
                 i++;
             }
             List<clsPedido> pedidosList = await App.SQLiteDB.GetPedidosFecha(FechaI, FechaF);   ///get data from sqlite database
-            foreach (clsPedido P in pedidosList)
+            foreach (clsPedido pedido in pedidosList)
             {
                 // The details are queried once for each order in the range.
-                List<clsDetalle> detallepedidosList = await App.SQLiteDB.GetDetalle(P.Folio);   ///get data from sqlite database
+                List<clsDetalle> detallepedidosList = await App.SQLiteDB.GetDetalle(pedido.Folio);   ///get data from sqlite database
                 i = 0;
-                foreach (clsDetalle D in detallepedidosList)
+                foreach (clsDetalle detalle in detallepedidosList)
                 {
                     i = 0;
                     for (; i < productosList.Count; i++)
@@ -53,9 +52,9 @@ namespace Blue
                         // The loop has no break, so if two inventory rows share a code, each of
                         // them gets the full quantity. Detail lines whose code matches no
                         // inventory row are left out of every total.
-                        if (D.Codigo == totales[i].Codigo)
+                        if (detalle.Codigo == totales[i].Codigo)
                         {
-                            totales[i].Cuantos = totales[i].Cuantos + D.Cantidad;
+                            totales[i].Cuantos = totales[i].Cuantos + detalle.Cantidad;
                         }
                     }
 
@@ -64,9 +63,7 @@ namespace Blue
             MySource = new ObservableCollection<clsInventario>();
             for (i = 0; i < productosList.Count; i++)
             {
-                clsInventario Reporte = new clsInventario();
-                Reporte = totales[i];
-                MySource.Add(Reporte);
+                MySource.Add(totales[i]);
             }
             // MySource raises no change notification of its own, so the change is raised after
             // the collection is replaced; this makes the CollectionView read the new list.

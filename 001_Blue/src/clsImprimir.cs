@@ -31,13 +31,13 @@ namespace Blue
             // length, so no padding is added when Tamaño is at or below that length.
             if (l >= 13)
                 Cadena = Cadena.Substring(0, 12);
-            string nul = "";
+            string relleno = "";
             for (int i = 0; i < Tamaño - l; i++)
-                nul += " ";
+                relleno += " ";
             if (Numeros)
-                return nul + Cadena;
+                return relleno + Cadena;
             else
-                return Cadena + nul;
+                return Cadena + relleno;
         }
 
         public async Task<string> Imprimir(long IdFolio, string NombreCliente, double GTotal, string FP)
@@ -108,9 +108,9 @@ namespace Blue
             {
                 await DependencyService.Get<Services.IPrintService>().PrintAsync(Texto, "Arial", 12, PrinterM);
             }
-            catch (Exception al)
+            catch (Exception ex)
             {
-                Mensaje = al.Message;
+                Mensaje = ex.Message;
             }
 
             return Mensaje;
@@ -174,9 +174,9 @@ namespace Blue
             {
                 await DependencyService.Get<Services.IPrintService>().PrintAsync(Texto, "Arial", 12, PrinterM);
             }
-            catch (Exception al)
+            catch (Exception ex)
             {
-                Mensaje = al.Message;
+                Mensaje = ex.Message;
             }
 
             return Mensaje;
