@@ -27,13 +27,10 @@ namespace Blue
         private async void CargaPartidas()
         {
             Total = 0;
-            List<clsDoctosPart> Partidas = new List<clsDoctosPart>();
-                        
             clsServicio funcionesPartidas = new clsServicio();
-            Partidas = await funcionesPartidas.MostrarPartidas(IDDocto);
+            List<clsDoctosPart> Partidas = await funcionesPartidas.MostrarPartidas(IDDocto);
 
             MySource = new ObservableCollection<clsDoctosPart>();
-            MySource.Clear();
             foreach (clsDoctosPart Partida in Partidas)
             {
                 clsDoctosPart NuevaPartida = new clsDoctosPart();
@@ -60,12 +57,10 @@ namespace Blue
             var Mensaje = await DisplayAlert("Mensaje", "¿Deseas cargar el inventario del traspaso?", "Si", "No");
             if (Mensaje)
             {
-                List<clsDoctosPart> Partidas = new List<clsDoctosPart>();
-
                 clsServicio funcionesPartidas = new clsServicio();
                 // The items are fetched again rather than read from MySource, so the stock added
                 // can differ from the list shown if the document changed on the server.
-                Partidas = await funcionesPartidas.MostrarPartidas(IDDocto);
+                List<clsDoctosPart> Partidas = await funcionesPartidas.MostrarPartidas(IDDocto);
 
                 // Quantities are added, not set, so each confirmed run raises local stock again;
                 // only the disabled button below prevents a second load from this page instance.

@@ -49,7 +49,6 @@ namespace Blue
             // A fresh collection per load, so results from an earlier date never mix with the new
             // ones.
             MySource = new ObservableCollection<clsDoctosCab>();
-            MySource.Clear();
 
                 foreach (clsDoctosCab item in traspasos)
                 {

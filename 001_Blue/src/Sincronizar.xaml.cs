@@ -70,11 +70,9 @@ namespace Blue
             // and the final alert are shown.
             UserDialogs.Instance.ShowLoading("Descargando clientes.");
 
-            List<clsClientes> Lista = new List<clsClientes>();            
-
             clsServicio servicio = new clsServicio();
 
-            Lista = await servicio.LlenaClientes();
+            List<clsClientes> Lista = await servicio.LlenaClientes();
 
             UserDialogs.Instance.HideLoading();
 
@@ -153,11 +151,9 @@ namespace Blue
         {
             UserDialogs.Instance.ShowLoading("Descargando catálogo.");
 
-            List<clsInventario> Lista = new List<clsInventario>();
-
             clsServicio servicio = new clsServicio();
 
-            Lista = await servicio.LlenaInventario();
+            List<clsInventario> Lista = await servicio.LlenaInventario();
 
             UserDialogs.Instance.HideLoading();
 
@@ -321,7 +317,7 @@ namespace Blue
             txtDireccionIP.Text = IP;
             UserDialogs.Instance.ShowLoading("Probando cónexion.");
 
-            var resultado = new clsResultadoAPI();
+            clsResultadoAPI resultado;
 
             try
             {
