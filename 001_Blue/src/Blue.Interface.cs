@@ -117,7 +117,7 @@ namespace Blue
                         // White outline for the title only; reset to grey right after.
                         shadColor = Color.White;
 
-                        textShadowed(sb, "Interstellar", new Vector2(Engine.GameRes.X / 2, 20), black, 4, true, Engine.font2);
+                        textShadowed(sb, "Interstellar", new Vector2(centerX, 20), black, 4, true, Engine.font2);
                         shadColor = new Color(190, 190, 190);
                         textShadowed(sb, "name: " + HighscoreHelper.Name, new Vector2(centerX, 210), black, 1, true);
                         textShadowed(sb, HighscoreHelper.msg, new Vector2(centerX, 12), new Color(110, 26, 7), 1, true, Engine.font2);
