@@ -173,10 +173,10 @@ namespace Blue
                         }
 
                     // update highscores
-                    int o = Convert.ToInt32(lines[11].Split(' ')[1]);
+                    int rowCount = Convert.ToInt32(lines[11].Split(' ')[1]);
                     for (int i = 0; i < 10; i++)
                     {
-                        if (i >= o)
+                        if (i >= rowCount)
                             break;
                         string[] r = lines[12 + i].Split(',');
                         // Field 4 is a time in ms shown in seconds; 12345 displays as "12.35 s".
