@@ -317,12 +317,10 @@ namespace Blue
             txtDireccionIP.Text = IP;
             UserDialogs.Instance.ShowLoading("Probando cónexion.");
 
-            clsResultadoAPI resultado;
-
             try
             {
                 clsServicio servicio = new clsServicio();
-                resultado = await servicio.EstadoIP(IP);
+                clsResultadoAPI resultado = await servicio.EstadoIP(IP);
 
                 var inicio = resultado.mensaje;
                 // Substring(0, 5) throws when the message is shorter than five characters. The
